@@ -1440,7 +1440,7 @@ public class ControllerGame : MonoBehaviour
 
     public void SetHintAnimationFlag(bool Flag)
     {
-        HintAnimationFlag = true;
+        HintAnimationFlag = Flag;
     }
 
     public bool GetHintAnimationFlag()

@@ -730,11 +730,11 @@ public class ControllerUI : MonoBehaviour
             break;
 
             case 2:
-            LanguageString = "Russian";
+            LanguageString = "Portuguese";
             break;
 
             case 3:
-            LanguageString = "Portuguese";
+            LanguageString = "Russian";
             break;
 
             case 4:

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,10 +26,19 @@ public static class Play
     public static string Returning(int Level, params string[] Extra)
     {
         string Path = System.IO.Path.GetTempFileName();
-        string Text = "i\tLanguageIndex\t0\ni\tDifficulty\t0\ns\tPlayer Name\tAnna\ni\tPlayer ID\t5\nf\tVersion ID\t1.2\n" +
-            "i\tEnableNewLevelEasy\t0\ni\tLastLevelUnlockedEasy\t" + Level + "\ni\tLastLevelPlayedEasy\t" + Level + "\ni\tSelectedLevelEasy\t" + Level + "\n";
-        foreach (string Line in Extra)
-            Text += Line.Replace(' ', '\t') + "\n";
+        string Text = "i\tLanguageIndex\t0\ni\tDifficulty\t0\ns\tPlayer Name\tAnna\ni\tPlayer ID\t5\n";
+        foreach (string Difficulty in new string[] { "Easy", "Hard" })
+        {
+            Text += "i\tEnableNewLevel" + Difficulty + "\t0\ni\tLastLevelUnlocked" + Difficulty + "\t" + Level +
+                "\ni\tLastLevelPlayed" + Difficulty + "\t" + Level + "\ni\tSelectedLevel" + Difficulty + "\t" + Level + "\n";
+        }
+        // Later lines win, so an extra line can replace a seed; the key may hold spaces
+        foreach (string Line in new string[] { "f Version ID 1.2" }.Concat(Extra))
+        {
+            int First = Line.IndexOf(' ');
+            int Last = Line.LastIndexOf(' ');
+            Text += Line.Substring(0, First) + "\t" + Line.Substring(First + 1, Last - First - 1) + "\t" + Line.Substring(Last + 1) + "\n";
+        }
         File.WriteAllText(Path, Text);
         return Path;
     }
@@ -72,6 +82,28 @@ public static class Play
     public static string Show(string Name)
     {
         return Host.Show(Name).Split('\n')[0];
+    }
+
+    /// <summary>
+    /// The world position that show prints for the named object.
+    /// </summary>
+    public static float[] Position(string Name)
+    {
+        string[] Parts = Show(Name).Split('(', ')')[1].Split(',');
+        return new float[] { float.Parse(Parts[0], CultureInfo.InvariantCulture), float.Parse(Parts[1], CultureInfo.InvariantCulture) };
+    }
+
+    public static float Y(string Name)
+    {
+        return Position(Name)[1];
+    }
+
+    /// <summary>
+    /// The lines that show prints for the level's foreground tiles.
+    /// </summary>
+    public static string Tiles()
+    {
+        return string.Join("\n", Host.Show("Grp_Level").Split('\n').Where(Line => Line.StartsWith("  FG_")));
     }
 
     /// <summary>
