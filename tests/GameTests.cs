@@ -40,7 +40,10 @@ public class GameTests
     {
         string Prefs = Play.Returning(1);
         Play.Start(Prefs, Play.ToLevel + "|" + Ok);
-        for (int i = 0; i < 5; i++)
+        // The number pulses once 5 moves are left
+        Play.Run(Play.Drag(1, 1, 0, 0, 1));
+        Assert.True(GameObject.Find("HudNumbers").transform.localScale.x > 1f);
+        for (int i = 0; i < 4; i++)
             Play.Run(Play.Drag(1, 1, 0, 0, 1));
         Assert.Contains("text=\"1\"", Play.Show("HudNumbers"));
 
