@@ -43,25 +43,25 @@ public static class Host
             case "wait":
                 int Frames = (int)Math.Round(Number(Words[1]) * FramesPerSecond);
                 for (int i = 0; i < Frames; i++)
-                    Frame(null, TouchPhase.Began, false, false, Vector2.zero);
+                    Frame(null, TouchPhase.Moved, false, false);
                 break;
 
             case "tap":
                 Vector2 Point = new Vector2(Number(Words[1]), Number(Words[2]));
-                Frame(Point, TouchPhase.Began, true, false, Point);
-                Frame(Point, TouchPhase.Ended, false, true, Point);
+                Frame(Point, TouchPhase.Began, true, false);
+                Frame(Point, TouchPhase.Ended, false, true);
                 break;
 
             case "drag":
                 Vector2 From = new Vector2(Number(Words[1]), Number(Words[2]));
                 Vector2 To = new Vector2(Number(Words[3]), Number(Words[4]));
-                Frame(From, TouchPhase.Began, true, false, From);
+                Frame(From, TouchPhase.Began, true, false);
                 for (int i = 1; i <= 10; i++)
                 {
                     Vector2 Along = From + (To - From) * (i / 10f);
-                    Frame(Along, TouchPhase.Moved, false, false, Along);
+                    Frame(Along, TouchPhase.Moved, false, false);
                 }
-                Frame(To, TouchPhase.Ended, false, true, To);
+                Frame(To, TouchPhase.Ended, false, true);
                 break;
 
             case "mouse":
@@ -75,7 +75,8 @@ public static class Host
 
             case "type":
                 // The rest of the line, spaces kept, goes into the name field while the keyboard shows.
-                Controller<ControllerUI>().PopUpCenterInputFieldObj.GetComponent<InputField>().text = Line.Substring(Line.IndexOf("type") + 5);
+                string Typed = Line.TrimStart();
+                Controller<ControllerUI>().PopUpCenterInputFieldObj.GetComponent<InputField>().text = Typed.Length > 5 ? Typed.Substring(5) : string.Empty;
                 TouchScreenKeyboard.visible = true;
                 break;
 
@@ -90,16 +91,16 @@ public static class Host
         return true;
     }
 
-    // One frame of input: a finger in the given phase, or the mouse, when a point is given.
-    static void Frame(Vector2? Point, TouchPhase Phase, bool MouseDown, bool MouseUp, Vector2 MousePoint)
+    // One frame of input: a finger in the given phase at the point, or the mouse there while it is on.
+    static void Frame(Vector2? Point, TouchPhase Phase, bool MouseDown, bool MouseUp)
     {
-        Touch[] Touches = new Touch[0];
-        if (Point.HasValue && !MouseOn)
-            Touches = new Touch[] { new Touch { fingerId = 0, position = Point.Value, phase = Phase } };
+        Vector2 At = Point ?? Vector2.zero;
         if (MouseOn)
-            Input.SetFrame(Touches, MouseDown, MouseUp, MousePoint);
+            Input.SetFrame(new Touch[0], MouseDown, MouseUp, At);
+        else if (Point.HasValue)
+            Input.SetFrame(new Touch[] { new Touch { fingerId = 0, position = At, phase = Phase } }, false, false, Vector3.zero);
         else
-            Input.SetFrame(Touches, false, false, Vector3.zero);
+            Input.SetFrame(new Touch[0], false, false, Vector3.zero);
         Engine.Frame();
     }
 

@@ -26,7 +26,6 @@ namespace UnityEngine
         public static Vector2 operator +(Vector2 A, Vector2 B) { return new Vector2(A.x + B.x, A.y + B.y); }
         public static Vector2 operator -(Vector2 A, Vector2 B) { return new Vector2(A.x - B.x, A.y - B.y); }
         public static Vector2 operator *(Vector2 A, float D) { return new Vector2(A.x * D, A.y * D); }
-        public static Vector2 operator /(Vector2 A, float D) { return new Vector2(A.x / D, A.y / D); }
         public static implicit operator Vector3(Vector2 V) { return new Vector3(V.x, V.y, 0f); }
         public static implicit operator Vector2(Vector3 V) { return new Vector2(V.x, V.y); }
     }
@@ -57,7 +56,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 A, Vector3 B) { return new Vector3(A.x + B.x, A.y + B.y, A.z + B.z); }
         public static Vector3 operator -(Vector3 A, Vector3 B) { return new Vector3(A.x - B.x, A.y - B.y, A.z - B.z); }
-        public static Vector3 operator *(Vector3 A, float D) { return new Vector3(A.x * D, A.y * D, A.z * D); }
     }
 
     public struct Color
@@ -65,14 +63,12 @@ namespace UnityEngine
         public float r;
         public float g;
         public float b;
-        public float a;
 
         public Color(float R, float G, float B)
         {
             r = R;
             g = G;
             b = B;
-            a = 1f;
         }
     }
 
@@ -88,7 +84,7 @@ namespace UnityEngine
         // Rounds halves to the even number, as Unity does.
         public static float Round(float Value) { return (float)System.Math.Round(Value); }
 
-        public static float Clamp01(float Value)
+        internal static float Clamp01(float Value)
         {
             return Value < 0f ? 0f : (Value > 1f ? 1f : Value);
         }

@@ -55,15 +55,14 @@ namespace UnityEngine
         public Vector3 size = new Vector3(1f, 1f, 1f);
     }
 
+    // The camera looks along +z, so a ray needs only its origin.
     public struct Ray
     {
         public Vector3 origin;
-        public Vector3 direction;
 
-        public Ray(Vector3 Origin, Vector3 Direction)
+        public Ray(Vector3 Origin)
         {
             origin = Origin;
-            direction = Direction;
         }
     }
 
@@ -75,7 +74,7 @@ namespace UnityEngine
     public static class Physics
     {
         /// <summary>
-        /// The camera looks along +z, so the ray hits the nearest live box that holds its x and y.
+        /// The ray hits the nearest live box in front of it that holds its x and y.
         /// </summary>
         public static bool Raycast(Ray CastRay, out RaycastHit Hit)
         {
@@ -137,7 +136,7 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 Position)
         {
             Vector3 Origin = ScreenToWorldPoint(new Vector3(Position.x, Position.y, 0f));
-            return new Ray(Origin, new Vector3(0f, 0f, 1f));
+            return new Ray(Origin);
         }
     }
 }
