@@ -13,6 +13,7 @@ public static class Scene
     // Levels climb the map above y = 12, so no map collider lies where a level's tiles are shown.
     public const float MapLevelStartY = 12f;
     public const float MapLevelSpacing = 2f;
+    public const float TopLevelY = MapLevelStartY + (LastLevel - 1) * MapLevelSpacing;
 
     public static void Build()
     {
@@ -39,7 +40,7 @@ public static class Scene
         CameraScript.MainCameraObj = MainCameraObj;
         CameraScript.MainCamera = MainCamera;
         CameraScript.LookAheadRange = 4f;
-        CameraScript.MaxRange = MapLevelStartY + (LastLevel - 1) * MapLevelSpacing;
+        CameraScript.MaxRange = TopLevelY;
 
         Input.ControllerGameObj = GameObj;
         Input.ControllerMapObj = MapObj;
@@ -222,12 +223,11 @@ public static class Scene
         Map.CharacterBHeadObj = Make("CharacterBHead", CharacterB);
 
         // W waits at the top of the map with the banner and crown of a completed game
-        float Top = MapLevelStartY + (LastLevel - 1) * MapLevelSpacing;
-        Map.CharacterWObj = Make("CharacterW", S, -2f, Top + 2f, 0.5f);
+        Map.CharacterWObj = Make("CharacterW", S, -2f, TopLevelY + 2f, 0.5f);
         Machine(Map.CharacterWObj, "Idle", "Idle>Open:Open", "Idle>Completed:Completed");
         Map.CharacterWEyesObj = Make("CharacterWEyes", Map.CharacterWObj);
         Map.CrownObj = Make("Crown", Map.CharacterWObj, 0f, 1f, 0f);
-        Map.BannerObj = Make("Banner", S, 0f, Top + 4f, 0.5f);
+        Map.BannerObj = Make("Banner", S, 0f, TopLevelY + 4f, 0.5f);
     }
 
     static void RegisterAssets()

@@ -102,13 +102,13 @@ namespace UnityEngine
     /// </summary>
     public class MonoBehaviour : Behaviour
     {
-        static Dictionary<string, MethodInfo> Methods = new Dictionary<string, MethodInfo>();
+        static Dictionary<(Type, string), MethodInfo> Methods = new Dictionary<(Type, string), MethodInfo>();
         internal bool Started;
 
         internal void Call(string MethodName)
         {
             MethodInfo Method;
-            string Key = GetType().FullName + "." + MethodName;
+            (Type, string) Key = (GetType(), MethodName);
             if (!Methods.TryGetValue(Key, out Method))
             {
                 Method = GetType().GetMethod(MethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
