@@ -1605,12 +1605,7 @@ public class ControllerGame : MonoBehaviour
         {
             GameTimeFlag = false;
 
-            LevelEndAnimationInit("Lost");
-
-            UIScript.MusicExit(30f);
-
-            if (UIScript.GetMainMenuSfxFlag() == true)
-                SfxLose.Play();
+            GameLost();
         }
     }
 

@@ -1028,6 +1028,7 @@ public class ControllerUI : MonoBehaviour
 
         PopUpCenterInputFieldObj.SetActive(false);
         PopUpCenterAcceptObj.SetActive(false);
+        PopUpCenterAcceptWelcomeMsgObj.SetActive(false);
         PopUpCenterOkMainMenuObj.SetActive(false);
         PopUpCenterOkMapObj.SetActive(false);
         PopUpCenterOkMapLeftObj.SetActive(false);

@@ -79,6 +79,19 @@ public class GameTests
     }
 
     [Fact]
+    public void ALevelLostOnTimeTakesNoMoreMoves()
+    {
+        string Prefs = Play.Returning(5, "i Difficulty 1");
+        Play.Start(Prefs, Play.ToLevel + "|" + Ok + "|" + Play.Drag(5, 0, 3, 1, 0) + "|wait 29.4");
+        Assert.Contains("playing=SfxLose", Play.Show("SfxLose"));
+
+        // This drag would solve the board
+        Play.Run(Play.Drag(5, 0, 0, 0, 1) + "|wait 6");
+        Assert.Contains("Level 5 is lost", Play.Show("PopUpCenterText"));
+        Assert.Equal("5", Play.Pref(Prefs, "LastLevelUnlockedHard"));
+    }
+
+    [Fact]
     public void EasyDoublesTheMovesAndTheTime()
     {
         Play.Start(Play.Returning(1, "i Difficulty 1"), Play.ToLevel);

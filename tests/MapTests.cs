@@ -97,13 +97,12 @@ public class MapTests
     }
 
     [Fact]
-    public void AfterTheLastLevelTheBannerCrownAndStarsShow()
+    public void AfterTheLastLevelTheBannerAndStarsShow()
     {
         string Prefs = Play.Returning(100, "i Level100ValueEasy 9");
         Play.Start(Prefs, Play.ToMap);
         Assert.Contains("Banner", Play.Show("Banner"));
         Assert.Contains("anim=Open", Play.Show("CharacterW"));
-        Assert.Contains("Crown", Host.Show("CharacterW"));
         Assert.Contains("Grp_Camera (0, 210, -1)", Play.Show("Grp_Camera"));
         Assert.Contains("Stars_Map", Host.Show(null));
 

@@ -30,6 +30,11 @@ public class MenuTests
         Play.Run("press PopUpCenterButtonAcceptWelcomeMsg|wait 2");
         Assert.Contains("anim=Center", Play.Show("MainMenu"));
         Assert.Contains("playing=MenuMusic", Play.Show("Music"));
+
+        // The welcome button leaves with the pop-up it belongs to
+        Play.Run("press ButtonMenuStart|wait 2.5|tap 540 960|wait 2|press ButtonPopUpBottomGameOk|wait 1|" + Play.Drag(1, 1, 0, -1, 0) + "|wait 6");
+        Assert.Contains("PopUpCenterOkMap", Host.Show("PopUpCenter"));
+        Assert.DoesNotContain("PopUpCenterAcceptWelcomeMsg", Host.Show("PopUpCenter"));
     }
 
     [Fact]
