@@ -4,8 +4,6 @@ using Xunit;
 
 public class GameTests
 {
-    const string Ok = "press ButtonPopUpBottomGameOk|wait 1";
-
     [Fact]
     public void AMovesLevelIsWonByDragging()
     {
@@ -18,7 +16,7 @@ public class GameTests
         Assert.Contains("Drag a row or a column", Play.Show("PopUpBottomText"));
 
         // Level 1's scramble moved the bottom row one cell right
-        Out = Play.Run(Ok + "|" + Play.Drag(1, 1, 0, -1, 0));
+        Out = Play.Run(Play.Ok + "|" + Play.Drag(1, 1, 0, -1, 0));
         Assert.Contains("text=\"5\"", Play.Show("HudNumbers"));
         Out += Play.Run("wait 5");
         Assert.Contains("analytics: V1.2_CompletedLevels_Easy Data=Level001", Out);
@@ -39,7 +37,7 @@ public class GameTests
     public void ALevelIsLostWhenTheMovesRunOut()
     {
         string Prefs = Play.Returning(1);
-        Play.Start(Prefs, Play.ToLevel + "|" + Ok);
+        Play.Start(Prefs, Play.ToLevel + "|" + Play.Ok);
         // The number pulses once 5 moves are left
         Play.Run(Play.Drag(1, 1, 0, 0, 1));
         Assert.True(GameObject.Find("HudNumbers").transform.localScale.x > 1f);
@@ -66,11 +64,11 @@ public class GameTests
         Assert.Contains("text=\"1:00\"", Play.Show("HudNumbers"));
         Assert.Contains("text=\"Time left\"", Play.Show("HudGameTimeLeft"));
 
-        Play.Run(Ok);
+        Play.Run(Play.Ok);
         Assert.Contains("text=\"0:59\"", Play.Show("HudNumbers"));
         Play.Run("press ButtonHudPause|wait 2");
         Assert.Contains("the clock keeps running", Play.Show("PopUpBottomText"));
-        Play.Run(Ok + "|wait 48");
+        Play.Run(Play.Ok + "|wait 48");
         Assert.Contains("text=\"0:08\"", Play.Show("HudNumbers"));
         Play.Run("wait 8.4");
         Assert.Contains("text=\"0:00\"", Play.Show("HudNumbers"));
@@ -82,7 +80,7 @@ public class GameTests
     public void ALevelLostOnTimeTakesNoMoreMoves()
     {
         string Prefs = Play.Returning(5, "i Difficulty 1");
-        Play.Start(Prefs, Play.ToLevel + "|" + Ok + "|" + Play.Drag(5, 0, 3, 1, 0) + "|wait 29.4");
+        Play.Start(Prefs, Play.ToLevel + "|" + Play.Ok + "|" + Play.Drag(5, 0, 3, 1, 0) + "|wait 29.4");
         Assert.Contains("playing=SfxLose", Play.Show("SfxLose"));
 
         // This drag would solve the board
@@ -106,7 +104,7 @@ public class GameTests
         Play.Start(Play.Returning(8), Play.ToLevel);
         Assert.Contains("sprite=HudInfinity", Play.Show("HudImage"));
         Assert.Contains("text=\"\"", Play.Show("HudNumbers"));
-        Play.Run(Ok);
+        Play.Run(Play.Ok);
         for (int i = 0; i < 4; i++)
             Play.Run(Play.Drag(8, 1, 0, 0, 1));
         Assert.DoesNotContain("Stuck?", Play.Show("PopUpBottomText"));
@@ -117,14 +115,14 @@ public class GameTests
         // OK plays the HUD bottom's tutorial once and clears the flag
         ControllerGame Game = GameObject.Find("ControllerGame").GetComponent<ControllerGame>();
         Assert.True(Game.GetHintAnimationFlag());
-        Play.Run(Ok);
+        Play.Run(Play.Ok);
         Assert.False(Game.GetHintAnimationFlag());
     }
 
     [Fact]
     public void AnArmPushesItsRowAfterEachMoveThenThePlayerGoesOn()
     {
-        Play.Start(Play.Returning(12), Play.ToLevel + "|" + Ok);
+        Play.Start(Play.Returning(12), Play.ToLevel + "|" + Play.Ok);
         Assert.Contains("Grp_Arm(Clone) (-1, 0, -0.05)", Play.Show("Grp_Arm(Clone)"));
         int[] RowZero = Enumerable.Range(0, 16).Where(i => Play.Y("FG_" + i) == 0f).ToArray();
         float[] Before = RowZero.Select(i => Play.Position("FG_" + i)[0]).ToArray();
@@ -151,7 +149,7 @@ public class GameTests
         Assert.Contains("Game paused.", Play.Show("PopUpBottomText"));
         Assert.Contains("PopUpBottomQuit", Host.Show("PopUpBottom"));
 
-        Play.Run(Ok + "|" + Play.Drag(3, 0, 1, 1, 0));
+        Play.Run(Play.Ok + "|" + Play.Drag(3, 0, 1, 1, 0));
         Assert.Contains("text=\"9\"", Play.Show("HudNumbers"));
 
         Play.Run("press ButtonHudPause|wait 1|press ButtonPopUpBottomGameQuit|wait 3");
@@ -164,14 +162,14 @@ public class GameTests
     [Fact]
     public void TheQuestionButtonRepeatsTheStartMessageOrShowsHelp()
     {
-        Play.Start(Play.Returning(1), Play.ToLevel + "|" + Ok + "|press ButtonHudQuestion|wait 4");
+        Play.Start(Play.Returning(1), Play.ToLevel + "|" + Play.Ok + "|press ButtonHudQuestion|wait 4");
         Assert.Contains("Drag a row or a column", Play.Show("PopUpBottomText"));
         Assert.Contains("PopUpBottomHelp", Host.Show("PopUpBottom"));
 
         Play.Start(Play.Returning(3), Play.ToLevel + "|press ButtonHudQuestion|wait 5");
         Assert.Contains("Tiles leaving one end come back at the other", Play.Show("PopUpBottomText"));
 
-        Play.Run(Ok + "|press ButtonHudHelp|wait 5");
+        Play.Run(Play.Ok + "|press ButtonHudHelp|wait 5");
         Assert.Contains("Match every tile to its colour to win.", Play.Show("PopUpBottomText"));
     }
 

@@ -32,7 +32,7 @@ public class MenuTests
         Assert.Contains("playing=MenuMusic", Play.Show("Music"));
 
         // The welcome button leaves with the pop-up it belongs to
-        Play.Run("press ButtonMenuStart|wait 2.5|tap 540 960|wait 2|press ButtonPopUpBottomGameOk|wait 1|" + Play.Drag(1, 1, 0, -1, 0) + "|wait 6");
+        Play.Run(Play.MainMenuToLevel + "|" + Play.Ok + "|" + Play.Drag(1, 1, 0, -1, 0) + "|wait 6");
         Assert.Contains("PopUpCenterOkMap", Host.Show("PopUpCenter"));
         Assert.DoesNotContain("PopUpCenterAcceptWelcomeMsg", Host.Show("PopUpCenter"));
     }
@@ -133,7 +133,7 @@ public class MenuTests
 
         Play.Run("type Léa|press PopUpCenterButtonAccept|wait 2|press PopUpCenterButtonAcceptWelcomeMsg|wait 2");
         Assert.Contains("text=\"Jouer\"", Play.Show("ButtonMenuStart"));
-        Play.Run("press ButtonMenuStart|wait 3|tap 540 960|wait 3");
+        Play.Run(Play.MainMenuToLevel);
         Assert.Contains("text=\"Niveau 1\"", Play.Show("HudLevelNumber"));
         Assert.Contains("text=\"Coups restants\"", Play.Show("HudGameMovesLeft"));
     }

@@ -17,7 +17,11 @@ public static class Play
     public const string ToMap = ToMainMenu + "|press ButtonMenuStart|wait 3";
 
     // On the map the camera stands on the level to play, so its tap is the middle of the screen
-    public const string ToLevel = ToMap + "|tap 540 960|wait 4";
+    public const string MainMenuToLevel = "press ButtonMenuStart|wait 3|tap 540 960|wait 4";
+    public const string ToLevel = ToMainMenu + "|" + MainMenuToLevel;
+
+    // Closes a level's start message
+    public const string Ok = "press ButtonPopUpBottomGameOk|wait 1";
 
     /// <summary>
     /// A prefs file of a player who has unlocked and last played the given level, plus any extra

@@ -6,17 +6,15 @@ using Xunit;
 /// </summary>
 public class RuleTests
 {
-    const string Ok = "press ButtonPopUpBottomGameOk|wait 1";
-
     [Fact]
     public void RowsAndColumnsWrapAroundTheirEnds()
     {
         // Two cells right on a row of three is one cell left, which undoes level 1's scramble
-        Play.Start(Play.Returning(1), Play.ToLevel + "|" + Ok + "|" + Play.Drag(1, 0, 0, 2, 0) + "|wait 5");
+        Play.Start(Play.Returning(1), Play.ToLevel + "|" + Play.Ok + "|" + Play.Drag(1, 0, 0, 2, 0) + "|wait 5");
         Assert.Contains("Level 1 solved!", Play.Show("PopUpCenterText"));
 
         // One cell up on a column moves its top tile to the bottom
-        Play.Start(Play.Returning(1), Play.ToLevel + "|" + Ok);
+        Play.Start(Play.Returning(1), Play.ToLevel + "|" + Play.Ok);
         Assert.Equal(new float[] { 1f, 2f }, Play.Position("FG_7"));
         Play.Run(Play.Drag(1, 1, 0, 0, 1));
         Assert.Equal(new float[] { 1f, 0f }, Play.Position("FG_7"));
@@ -73,7 +71,7 @@ public class RuleTests
     {
         // The camera stands on level 3; level 1 is 4 units lower, a quarter of the screen's height twice
         string Prefs = Play.Returning(3);
-        Play.Start(Prefs, Play.ToMap + "|tap 540 480|wait 4|" + Ok + "|" + Play.Drag(1, 1, 0, -1, 0) + "|wait 5");
+        Play.Start(Prefs, Play.ToMap + "|tap 540 480|wait 4|" + Play.Ok + "|" + Play.Drag(1, 1, 0, -1, 0) + "|wait 5");
         Assert.Contains("Level 1 solved!", Play.Show("PopUpCenterText"));
         Assert.Equal("3", Play.Pref(Prefs, "LastLevelUnlockedEasy"));
         Assert.Equal("0", Play.Pref(Prefs, "EnableNewLevelEasy"));
@@ -86,7 +84,7 @@ public class RuleTests
     [Fact]
     public void TheThirdLossOfALevelNeverWonOpensTheNext()
     {
-        string Losing = "|" + Ok + string.Concat(Enumerable.Repeat("|" + Play.Drag(1, 1, 0, 0, 1), 6)) + "|wait 5";
+        string Losing = "|" + Play.Ok + string.Concat(Enumerable.Repeat("|" + Play.Drag(1, 1, 0, 0, 1), 6)) + "|wait 5";
 
         string Prefs = Play.Returning(1, "i Level1PlaysEasy 2");
         Play.Start(Prefs, Play.ToLevel + Losing);
@@ -103,7 +101,7 @@ public class RuleTests
     [Fact]
     public void WithArmsTheLastMoveGetsOneArmPushBeforeTheLoss()
     {
-        Play.Start(Play.Returning(12, "i Difficulty 1"), Play.ToLevel + "|" + Ok);
+        Play.Start(Play.Returning(12, "i Difficulty 1"), Play.ToLevel + "|" + Play.Ok);
         for (int i = 0; i < 8; i++)
             Play.Run(Play.Drag(12, 0, 3, 1, 0) + "|wait 0.5");
         int[] RowZero = Enumerable.Range(0, 16).Where(i => Play.Y("FG_" + i) == 0f).ToArray();
