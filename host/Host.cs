@@ -52,6 +52,12 @@ public static class Host
                 Frame(Point, TouchPhase.Ended, false, true);
                 break;
 
+            case "cancel":
+                Vector2 Cancelled = new Vector2(Number(Words[1]), Number(Words[2]));
+                Frame(Cancelled, TouchPhase.Began, false, false);
+                Frame(Cancelled, TouchPhase.Canceled, false, false);
+                break;
+
             case "drag":
                 Vector2 From = new Vector2(Number(Words[1]), Number(Words[2]));
                 Vector2 To = new Vector2(Number(Words[3]), Number(Words[4]));

@@ -215,7 +215,7 @@ public class ControllerCamera : MonoBehaviour {
 
 	void MapLimit()
 	{	
-		Vector3 g = (Vector3)MapPos;
+		Vector3 g = new Vector3(MapPos.x, MapPos.y, -1.0f);
 
 		// Outside the bounds the camera eases back a tenth of the gap each frame, aiming 0.33
 		// inside the limit.

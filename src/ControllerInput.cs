@@ -69,6 +69,11 @@ public class ControllerInput: MonoBehaviour{
 					FirstFingerId = -1;
 				}
 				break;
+			case TouchPhase.Canceled:
+				if (t.fingerId == FirstFingerId) {
+					FirstFingerId = -1;
+				}
+				break;
 
 			}
 		}

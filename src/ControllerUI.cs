@@ -1483,6 +1483,8 @@ public class ControllerUI : MonoBehaviour
                 // Only the fade-out step is set here. The fade-in length is kept in
                 // MusicFadeInDuration and applied once the fade-out reaches zero.
                 MusicFadeStep = 1.0f / OutFrames;
+                // A fade-in still running would cancel the fade-out step for step.
+                MusicFadeInUpdate = false;
                 MusicFadeOutUpdate = true;
                 MusicChangeFlag = true;
             }
@@ -1511,6 +1513,7 @@ public class ControllerUI : MonoBehaviour
             // MusicChangeFlag is false, so the fade-out ends in silence with no next clip.
             ClipNamePlaying = string.Empty;
             MusicFadeStep = 1.0f / Frames;
+            MusicFadeInUpdate = false;
             MusicFadeOutUpdate = true;
             MusicChangeFlag = false;
         }

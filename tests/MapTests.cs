@@ -21,7 +21,8 @@ public class MapTests
         Play.Run("wait 3");
         Assert.Equal(string.Empty, Play.Show("Stars_Map(Clone)"));
 
-        Play.Run("tap 540 960|wait 0.5");
+        // A touch that the system cancels leaves the next tap working
+        Play.Run("cancel 100 100|tap 540 960|wait 0.5");
         Assert.Equal("2", Play.Pref(Prefs, "SelectedLevelEasy"));
         Assert.Equal("2", Play.Pref(Prefs, "LastLevelPlayedEasy"));
         string Out = Play.Run("wait 0.5");
@@ -79,9 +80,11 @@ public class MapTests
         // 600 of 1920 pixels of a view 16 high move the camera 5 units, from level 1 at 12
         Assert.InRange(Play.Y("Grp_Camera"), 16.9f, 17.2f);
 
-        // The top limit is the last unlocked level plus LookAheadRange, 12 + 4; the camera eases back under it
-        Play.Run("wait 5");
+        // The top limit is the last unlocked level plus LookAheadRange, 12 + 4; with its fling stopped by a tap,
+        // the camera eases back under it and keeps its depth
+        Play.Run("tap 100 100|wait 5");
         Assert.InRange(Play.Y("Grp_Camera"), 15.5f, 16f);
+        Assert.Contains(", -1)", Play.Show("Grp_Camera"));
 
         // A release flings the camera on past where the finger left it
         Play.Run("drag 540 500 540 700|wait 0.1");
