@@ -215,25 +215,25 @@ public class ControllerCamera : MonoBehaviour {
 
 	void MapLimit()
 	{	
-		Vector3 g = new Vector3(MapPos.x, MapPos.y, -1.0f);
+		Vector3 CameraPos = new Vector3(MapPos.x, MapPos.y, -1.0f);
 
 		// Outside the bounds the camera eases back a tenth of the gap each frame, aiming 0.33
 		// inside the limit.
-		if(g.y > MapPositionMax || g.y < MapPositionMin )
+		if(CameraPos.y > MapPositionMax || CameraPos.y < MapPositionMin )
 		{
-			float f;
+			float EaseStep;
 
-			if(g.y > MapPositionMax)
+			if(CameraPos.y > MapPositionMax)
 			{
-				f = (MapPositionMax - 0.33f - g.y)/10;
+				EaseStep = (MapPositionMax - 0.33f - CameraPos.y)/10;
 			}
 			else
 			{
-				f = (MapPositionMin + 0.33f - g.y)/10;
+				EaseStep = (MapPositionMin + 0.33f - CameraPos.y)/10;
 			}
 
-			g.y += f;
-			GrpCameraObj.transform.localPosition = g;
+			CameraPos.y += EaseStep;
+			GrpCameraObj.transform.localPosition = CameraPos;
 			MapPos.y = GrpCameraObj.transform.position.y;
 		}
 	}

@@ -545,14 +545,12 @@ public class ControllerMap : MonoBehaviour
         {
             for (int i = 1; i <= LastLevelUnlocked; i++)
             {
-                // The two local names are swapped relative to what they read: ValuePrefIndex holds
-                // the play count and CounterPrefIndex holds the stored value.
-                int ValuePrefIndex = ReturnLevelPlaysPrefs(i);
-                int CounterPrefIndex = ReturnLevelValuePrefs(i);
+                int CounterPrefIndex = ReturnLevelPlaysPrefs(i);
+                int ValuePrefIndex = ReturnLevelValuePrefs(i);
 
                 // A stored value of 0 or more counts as completed; -2 means the level was created
                 // or never played.
-                if (CounterPrefIndex >= 0)
+                if (ValuePrefIndex >= 0)
                 {
                     UnlockLevel(i, "completed", true);
                 }
@@ -560,7 +558,7 @@ public class ControllerMap : MonoBehaviour
                 {
                     // A play count above zero without a completed value shows the level as
                     // skipped.
-                    if (ValuePrefIndex > 0)
+                    if (CounterPrefIndex > 0)
                     {
                         UnlockLevel(i, "skipped", true);
                     }
