@@ -14,7 +14,7 @@ public class ControllerUI : MonoBehaviour
     string UIState = "None"; // Current UI state that determines UI Update() is called from controller
     string NextUIStateTimer;
     float NextUIStateTimerCreationTime;
-    float NextUiStateTimerDelay;
+    float NextUIStateTimerDelay;
     bool NextUIStateTimerActiveFlag = false;
     float UIButtonPressDelay;
 
@@ -249,7 +249,7 @@ public class ControllerUI : MonoBehaviour
     public void InitNextUIState(string NextUIState, float Delay) {
         NextUIStateTimer = NextUIState;
         NextUIStateTimerCreationTime = Time.time;
-        NextUiStateTimerDelay = Delay;
+        NextUIStateTimerDelay = Delay;
         NextUIStateTimerActiveFlag = true;
     }
 
@@ -260,7 +260,7 @@ public class ControllerUI : MonoBehaviour
     // Start a new ui state when timer is done
     void UpdateUIStateTimer() {
         // Strict comparison, so even a delay of 0 fires no earlier than the following frame.
-        if ((NextUIStateTimerCreationTime + NextUiStateTimerDelay) < Time.time)
+        if ((NextUIStateTimerCreationTime + NextUIStateTimerDelay) < Time.time)
         {
             // The state is stored before the switch, and the timer flag is cleared before any case
             // runs. That order matters: a case such as AppStart can call InitNextUIState, and
@@ -482,7 +482,7 @@ public class ControllerUI : MonoBehaviour
         PlayerPrefs.Save();
 
         if (MainMenuAudioFlag) {
-            ClipNamePlaying = "dfgdfgdfg";
+            ClipNamePlaying = string.Empty;
             MusicInit(MenuMusic, 1.0f);
         } else {
             Music.Stop();
