@@ -114,7 +114,7 @@ public class ControllerGame : MonoBehaviour
     
     // Hud
     bool HudNumberAnimation;
-    bool HudNumberAnimationTriggerd;
+    bool HudNumberAnimationTriggered;
     float HudNumberScale;
     bool GameStarted = false;
     bool MovesTimeAnimationFlag = false;
@@ -131,7 +131,7 @@ public class ControllerGame : MonoBehaviour
     float ParticleTime = 0;
     int ParticleAmount = 0;
     int ParticleCount = 0;
-    bool ParticleUpdtateFlag = false;
+    bool ParticleUpdateFlag = false;
 
     void Start()
     {
@@ -189,7 +189,7 @@ public class ControllerGame : MonoBehaviour
         if (Arms.Count > 0)
             ArmUpdate();
 
-        if (ParticleUpdtateFlag == true)
+        if (ParticleUpdateFlag == true)
             ParticleUpdate();
     }
 
@@ -273,11 +273,8 @@ public class ControllerGame : MonoBehaviour
                     FGTile.name = "FG_" + FGTiles.Count;
 
                     // Set up classes
-                    Tile TempMyTileClassBG = new Tile(PosX, PosY, 0.05f, ID, BGTile);
-                    BGTiles.Add(TempMyTileClassBG);
-
-                    Tile TempMyTileClassFG = new Tile(PosX, PosY, 0f, ID, FGTile);
-                    FGTiles.Add(TempMyTileClassFG);
+                    BGTiles.Add(new Tile(PosX, PosY, 0.05f, ID, BGTile));
+                    FGTiles.Add(new Tile(PosX, PosY, 0f, ID, FGTile));
 
                     // Parent tiles to empty group obj
                     BGTile.transform.parent = GrpLevelObj.transform;
@@ -293,14 +290,13 @@ public class ControllerGame : MonoBehaviour
         // One entry is added per background tile to keep LookUp index-aligned with BGTiles.
         for (int i = 0; i < BGTiles.Count; i++)
         {
-            TileLookUp TempLookUpScript = new TileLookUp(
+            LookUp.Add(new TileLookUp(
                 false, // X scroll
                 false, // Y scroll
                 0, // X min
                 0, // X max
                 0, // Y min
-                0); // Y max
-            LookUp.Add(TempLookUpScript);
+                0)); // Y max
         }
 
         for (int i = 0; i < BGTiles.Count; i++)
@@ -410,8 +406,7 @@ public class ControllerGame : MonoBehaviour
                 }
 
                 // Create class
-                Arm TempArmClass = new Arm(RowColum, Tile, Direction, PosX, PosY, Rotation, GrpLevelObj);
-                Arms.Add(TempArmClass);
+                Arms.Add(new Arm(RowColum, Tile, Direction, PosX, PosY, Rotation, GrpLevelObj));
             }
 
             LineIndex++;
@@ -518,7 +513,7 @@ public class ControllerGame : MonoBehaviour
             }
         }
 
-        Percentage = (float)Match / (float)BGTiles.Count * 100f;
+        Percentage = (float)Match / BGTiles.Count * 100f;
         return Percentage;
     }
 
@@ -1450,7 +1445,7 @@ public class ControllerGame : MonoBehaviour
 
     void HudInit()
     {
-        HudNumberAnimationTriggerd = false;
+        HudNumberAnimationTriggered = false;
         // This resets the number colour that may have changed during a previous level.
         HudNumbersText.color = new Color(0.4f, 0.28235295f, 0.17254902f);
         HudImageObj.SetActive(false);
@@ -1510,11 +1505,11 @@ public class ControllerGame : MonoBehaviour
     void HudNumberAnimationInit()
     {
         // The pulse plays at most once per level.
-        if (HudNumberAnimationTriggerd == false)
+        if (HudNumberAnimationTriggered == false)
         {
             HudNumberScale = 0.5f;
             HudNumberAnimation = true;
-            HudNumberAnimationTriggerd = true;
+            HudNumberAnimationTriggered = true;
         }
     }
 
@@ -1693,7 +1688,7 @@ public class ControllerGame : MonoBehaviour
         // The integer Range excludes its maximum, so 6 to 9 bursts are spawned.
         ParticleAmount = 6 + Random.Range(0, 4);
         ParticleTime = Time.time + Random.Range(0.05f, 0.4f);
-        ParticleUpdtateFlag = true;
+        ParticleUpdateFlag = true;
     }
 
     void ParticleUpdate()
@@ -1705,7 +1700,7 @@ public class ControllerGame : MonoBehaviour
             // the flag clears.
             if (ParticleCount > ParticleAmount)
             {
-                ParticleUpdtateFlag = false;
+                ParticleUpdateFlag = false;
             }
             else
             {
